@@ -52,6 +52,9 @@ namespace Theatre
         protected override void OnBindingContextChanged() {
             base.OnBindingContextChanged();
             var item = (Role)BindingContext;
+            if (item == null) {
+                return;
+            }
             RoleNameLabel.Text = item.name;
             LineCountLabel.Text = item.lineCnt.ToString ();
             // Format "#,#" groups thousands with commas (12345 gives "12,345") but renders zero as
