@@ -75,4 +75,28 @@ namespace Theatre
         public bool ContainsScript { get; set; }
     }
 
+    /// <summary>
+    /// The start page: the available scripts; selecting one makes it current and opens its info.
+    /// </summary>
+    public class AvailableScriptsPage : RightMenuWithPopupsPage {
+        ListView ScriptList;
+        AppData ad = AppData.Instance;
+
+        protected override void OnAppearing () {
+            base.OnAppearing ();
+            ScriptList.ItemsSource = ad.AvailableScripts ();
+        }
+
+        public AvailableScriptsPage () {
+            Title = "Scripts";
+            ScriptList = new ListView { ItemTemplate = new DataTemplate (typeof(SelectScriptCell)) };
+            ScriptList.ItemTapped += (sender, e) => {
+                ad.scriptID = ((AvailScriptInfo)e.Item).ID;
+                ad.loadScript ();
+                Navigation.PushAsync (new ScriptInfoPage ());
+            };
+            DetailArea = ScriptList;
+        }
+    }
+
 }
